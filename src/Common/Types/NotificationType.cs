@@ -1,0 +1,8 @@
+namespace Sellerix.Notification.Common.Types
+{
+	public enum NotificationType
+	{
+		General,
+		Personal
+	}
+}

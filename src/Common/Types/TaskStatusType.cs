@@ -1,0 +1,10 @@
+namespace Sellerix.Notification.Common.Types
+{
+	public enum TaskStatusType
+	{
+		New,
+		Active,
+		Expired,
+		Closed
+	}
+}
