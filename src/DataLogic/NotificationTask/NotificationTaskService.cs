@@ -45,6 +45,7 @@ namespace Sellerix.Notification.DataLogic.Services
 		public static NotificationTask Save(NotificationTask tempNotificationTask, NotificationEntityContext entity)
 		{
 			var notificationTask = Create(tempNotificationTask.Type, tempNotificationTask.SenderId, tempNotificationTask.Description, tempNotificationTask.Filter, tempNotificationTask.StartAt, tempNotificationTask.ExpireAt, tempNotificationTask.Reward, entity);
+			SaveChanges(entity);
 			NotificationTaskDataService.Save(notificationTask, tempNotificationTask.NotificationTaskDatas, entity);
 
 			return notificationTask;
