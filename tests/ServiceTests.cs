@@ -1,4 +1,5 @@
 using System;
+using System.Data.Entity.Validation;
 using System.Linq;
 using Sellerix.Notification.Data;
 using Sellerix.Notification.Data.Models;
@@ -63,18 +64,27 @@ namespace Sellerix.Notification.DataLogic.Tests
 		}
 
 		[Fact]
-		public void SaveChangesSavesAndTransactionScopesLogExceptionsInsteadOfThrowing()
+		public void SaveChangesSavesAndTransactionScopesLogAndPassOnFailures()
 		{
 			var task = context.NotificationTasks.Add(new NotificationTask());
 			SaveChanges(context);
 			Assert.Equal(1, task.Id);
+			Assert.Throws<DbEntityValidationException>(() => NotificationTaskService.Save(new NotificationTask { Description = "t" }, new InvalidContext()));
 
 			NotificationEntityContext used = null;
-			CustomTransactionScope(x => { used = x; throw new InvalidOperationException(); }, context);
+			Assert.Throws<InvalidOperationException>(() => CustomTransactionScope(x => { used = x; throw new InvalidOperationException(); }, context));
 			Assert.Same(context, used);
 
-			EntityContextWithTransactionScope(x => { used = x; x.NotificationTasks.ToList(); });
+			Assert.Throws<InvalidOperationException>(() => EntityContextWithTransactionScope(x => { used = x; x.NotificationTasks.ToList(); }));
 			Assert.IsType<NotificationEntityContext>(used);
+		}
+
+		private class InvalidContext : MemoryNotificationEntityContext
+		{
+			public override int SaveChanges()
+			{
+				throw new DbEntityValidationException("invalid");
+			}
 		}
 	}
 }

@@ -31,6 +31,7 @@ namespace Sellerix.Notification.DataLogic.Services
 				}
 
 				Sellerix.Logger.Log.e(e.Message);
+				throw;
 			}
 		}
 
@@ -57,6 +58,7 @@ namespace Sellerix.Notification.DataLogic.Services
 				{
 					Log.e(e);
 					scope.Dispose();
+					throw;
 				}
 			}
 		}
