@@ -42,11 +42,11 @@ namespace Sellerix.Notification.DataLogic.Services
 			return entity.NotificationTaskDatas.FirstOrDefault(x => x.Id == id);
 		}
 
-		public static void Save(NotificationTask gameNew, ICollection<NotificationTaskData> notificationTaskDatas, NotificationEntityContext entity)
+		public static void Save(NotificationTask notificationTask, ICollection<NotificationTaskData> notificationTaskDatas, NotificationEntityContext entity)
 		{
 			foreach (var notificationTaskData in notificationTaskDatas)
 			{
-				Add(gameNew, notificationTaskData, entity);
+				Add(notificationTask, notificationTaskData, entity);
 			}
 		}
 
